@@ -193,14 +193,13 @@ namespace PatrullaAguila
         }
 
         /// <summary>
-        /// Reads both children, so index*2+1 must be inside the array; min is 0 when no swap is
-        /// needed.
+        /// A child slot past the last entry counts as no child; min is 0 when no swap is needed.
         /// </summary>
         private bool valorMajorAFills(int index, int nouValor, out int min)
         {
             bool ordenat = true;
-            int fill1 = taulaHeap[index * 2].salts;
-            int fill2 = taulaHeap[index * 2 + 1].salts;
+            int fill1 = index * 2 < elements ? taulaHeap[index * 2].salts : int.MaxValue;
+            int fill2 = index * 2 + 1 < elements ? taulaHeap[index * 2 + 1].salts : int.MaxValue;
 
             if (fill1 < nouValor || fill2 < nouValor ) {
                 ordenat = false;
