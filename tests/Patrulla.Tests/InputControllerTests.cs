@@ -39,7 +39,6 @@ namespace PatrullaAguila.Tests
         public void EscapeQAndClosingTheWindowEachEndRun()
         {
             foreach (System.Action push in new System.Action[] { () => Sdl.PushKey(Sdl.Escape), () => Sdl.PushKey(Sdl.Q), Sdl.PushQuit }) {
-                Sdl.ForgetSubscribers();
                 InputController inputController = Controller(new List<TipusFormacio>());
                 push();
                 Assert.True(Sdl.Ends(inputController.Run));
