@@ -27,9 +27,9 @@ namespace PatrullaAguila
         public MinHeap(int maxX, int maxY, int maxTemps)
         {
             // Capacity covers every cell of the time-expanded grid, 7*7*20 = 980 for the sizes
-            // used.
+            // used, in slots 1..maxElements.
             maxElements = maxX * maxY * maxTemps;
-            taulaHeap = new NodeHeap[maxElements];
+            taulaHeap = new NodeHeap[maxElements + 1];
             hash = new int[maxX, maxY, maxTemps];
             // Slot 0 is never used; elements is one past the last filled slot, so 1 means empty.
             elements = 1;
@@ -150,8 +150,8 @@ namespace PatrullaAguila
                 bool caldraMirarFills = false, caldraMirarPare = false;
 
                 // Mirar si la posició del fill si existeix...
-                if ((posNode * 2 + 1) < elements)
-                    if (taulaHeap[posNode * 2].salts <= nouValor || taulaHeap[posNode * 2 + 1].salts <= nouValor)
+                if ((posNode * 2) < elements)
+                    if (taulaHeap[posNode * 2].salts <= nouValor || (posNode * 2 + 1 < elements && taulaHeap[posNode * 2 + 1].salts <= nouValor))
                         caldraMirarFills = true;
 
                 // Mirar si el pare és mes gran...

@@ -40,11 +40,18 @@ namespace PatrullaAguila.Tests
         }
 
         [Fact]
-        public void AnEmptyHeapThrowsOnObtenirMesPetitAndEsborrar()
+        public void AnEmptyHeapThrowsOnObtenirMesPetitAndEsborrarAndAFullOneOnAfegir()
         {
             MinHeap heap = new MinHeap(7, 7, 20);
             Assert.Throws<Exception>(() => heap.obtenirMesPetit());
             Assert.Throws<Exception>(() => heap.esborrar());
+
+            // Room for one entry a cell: here two.
+            heap = new MinHeap(2, 1, 1);
+            heap.afegir(new NodeHeap { pos = new Posicio { x = 0 }, salts = 5 });
+            heap.afegir(new NodeHeap { pos = new Posicio { x = 1 }, salts = 3 });
+            Assert.Throws<Exception>(() => heap.afegir(new NodeHeap { salts = 1 }));
+            Assert.Equal(1, heap.obtenirMesPetit().pos.x);
         }
     }
 }
