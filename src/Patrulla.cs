@@ -61,8 +61,8 @@ namespace PatrullaAguila {
             formacioActual = e.Formacio;
 
             int maxMoviments;
-            // Returns -1 when any aircraft finds no path; the loop below then draws nothing but
-            // formacioAnterior still becomes the new formation.
+            // Returns -1 when any aircraft finds no path; the loop below then draws nothing and
+            // the aircraft stay in formacioAnterior.
             maxMoviments = planificador.planificarMoviments(formacioAnterior, formacioActual);
             
             TipusCoordenada coord;
@@ -80,7 +80,7 @@ namespace PatrullaAguila {
                 sdlViewer.ShowFormacio(formAux);
             }
 
-            formacioAnterior = formacioActual;
+            if (maxMoviments != -1) formacioAnterior = formacioActual;
 
             // Surt del mutex.
             mut.ReleaseMutex();

@@ -245,9 +245,9 @@ namespace PatrullaAguila {
 
         /// <summary>
         /// Marks the route backwards from the target, then keeps the aircraft there until the last
-        /// time step so later aircraft avoid it.
+        /// time step so later aircraft avoid it; false when it has no free cell to step aside to.
         /// </summary>
-        private void assignarCamiAect(Posicio inici, Posicio desti, int numAvio) {
+        private bool assignarCamiAect(Posicio inici, Posicio desti, int numAvio) {
             //Guardar el camí al ECT
             Posicio nodeActual = desti;
             while (nodeActual.x != inici.x || nodeActual.y != inici.y || nodeActual.z != inici.z)
@@ -266,16 +266,19 @@ namespace PatrullaAguila {
                     ArrayList successors = new ArrayList();
                     desti.z = tempsAux - 1;
                     calcularSuccessors(desti, successors);
+                    if (successors.Count == 0) return false;
                     Posicio successor = (Posicio)successors[0];
                     ect[successor.x, successor.y, successor.z].avio = numAvio;
                 } else {
                     ect[desti.x, desti.y, tempsAux].avio = numAvio;
                 }
             }
+            return true;
         }
 
         /// <summary>
-        /// Returns true when no route exists, matching the error flag in planificarMoviments.
+        /// Returns true when no route exists or the aircraft can't wait clear at the target,
+        /// matching the error flag in planificarMoviments.
         /// </summary>
         private bool dijkstra(TipusCoordenada coordIni, TipusCoordenada coordFi, int numAvio) {
             int numPendents = 0;
@@ -303,7 +306,7 @@ namespace PatrullaAguila {
 
             if (tempsfinal != -1) {
                 fi.z = tempsfinal;   // Assegurar que es la posicio que ha trobat
-                assignarCamiAect(inici, fi, numAvio);
+                if (!assignarCamiAect(inici, fi, numAvio)) return true;
                 if (tempsfinal > numMovimentsMajor) numMovimentsMajor = tempsfinal;
                 return false;
             } else return true;

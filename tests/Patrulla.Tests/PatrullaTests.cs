@@ -18,10 +18,12 @@ namespace PatrullaAguila.Tests
             Directory.SetCurrentDirectory(Path.Combine(AppContext.BaseDirectory, "../../../../../src/bin/Debug"));
         }
 
-        // The program started with a quit already queued: it draws its first formation and returns.
-        static Patrulla Started()
+        // The program started with these keys and a quit already queued: it draws its first
+        // formation, handles the keys and returns.
+        static Patrulla Started(params int[] keys)
         {
             new SDLViewer(new EventManager());   // SDL's event queue, so that the quit waits for the program
+            foreach (int key in keys) Sdl.PushKey(key);
             Sdl.PushQuit();
             Task<Patrulla> start = Task.Run(() => new Patrulla());
             Assert.True(start.Wait(TimeSpan.FromSeconds(30)));
@@ -35,11 +37,38 @@ namespace PatrullaAguila.Tests
 
             Formacio formacio = new Formacio();
             Assert.True(formacio.inicialitzarFormacions("../../formacions.txt"));
-            TipusCoordenada[] cunya = formacio.obtenir_posicions_formacio(TipusFormacio.Cunya);
-            for (int i = 0; i < 7; i++)
-                Assert.Equal(colours[i].ToArgb(), Sdl.ScreenPixel(cunya[i].y * 50 + 25, cunya[i].x * 50 + 25).ToArgb());
+            AssertDrawnOn(formacio.obtenir_posicions_formacio(TipusFormacio.Cunya));
             Assert.Equal(Color.White.ToArgb(), Sdl.ScreenPixel(350, 350).ToArgb());   // the grid's far corner
             Assert.Equal(Color.Black.ToArgb(), Sdl.ScreenPixel(351, 351).ToArgb());
+        }
+
+        static void AssertDrawnOn(TipusCoordenada[] cells)
+        {
+            for (int i = 0; i < 7; i++)
+                Assert.Equal(colours[i].ToArgb(), Sdl.ScreenPixel(cells[i].y * 50 + 25, cells[i].x * 50 + 25).ToArgb());
+        }
+
+        static TipusCoordenada[] Cells(string xy)
+        {
+            return xy.Split(' ').Select(c => new TipusCoordenada { x = c[0] - '0', y = c[1] - '0' }).ToArray();
+        }
+
+        // Cunya to Ascua has no plan: aircraft 5 reaches its cell before aircraft 2 passes there,
+        // and then every cell beside it is taken. Nothing moves, so Fletxa is planned from Cunya;
+        // from Ascua it has no plan either.
+        [Fact]
+        public void AChangeWithNoPlanLeavesTheAircraftWhereTheyStand()
+        {
+            string[] formacions = { "12 30 20 10 32 22 11", "34 35 45 36 26 24 46", "01 10 00 11 21 20 12" };
+            string folder = Directory.CreateTempSubdirectory().FullName;
+            string text = "x y\n";
+            foreach (string formacio in formacions)
+                text += string.Concat(formacio.Split(' ').Select(c => c[0] + " " + c[1] + "\n")) + "\n";
+            File.WriteAllText(Path.Combine(folder, "formacions.txt"), text);
+            Directory.SetCurrentDirectory(Directory.CreateDirectory(Path.Combine(folder, "bin/Debug")).FullName);
+
+            Started(Sdl.Keypad1 + 1, Sdl.Keypad1 + 2);
+            AssertDrawnOn(Cells(formacions[2]));
         }
 
         // As Moure reads the plan: each aircraft's cell at each step, from the old formation to the new.
