@@ -48,11 +48,6 @@ namespace PatrullaAguila.Tests
                 Assert.Equal(colours[i].ToArgb(), Sdl.ScreenPixel(cells[i].y * 50 + 25, cells[i].x * 50 + 25).ToArgb());
         }
 
-        static TipusCoordenada[] Cells(string xy)
-        {
-            return xy.Split(' ').Select(c => new TipusCoordenada { x = c[0] - '0', y = c[1] - '0' }).ToArray();
-        }
-
         // Cunya to Ascua has no plan: aircraft 5 reaches its cell before aircraft 2 passes there,
         // and then every cell beside it is taken. Nothing moves, so Fletxa is planned from Cunya;
         // from Ascua it has no plan either.
@@ -62,13 +57,15 @@ namespace PatrullaAguila.Tests
             string[] formacions = { "12 30 20 10 32 22 11", "34 35 45 36 26 24 46", "01 10 00 11 21 20 12" };
             string folder = Directory.CreateTempSubdirectory().FullName;
             string text = "x y\n";
-            foreach (string formacio in formacions)
-                text += string.Concat(formacio.Split(' ').Select(c => c[0] + " " + c[1] + "\n")) + "\n";
+            foreach (string posicions in formacions)
+                text += string.Concat(posicions.Split(' ').Select(c => c[0] + " " + c[1] + "\n")) + "\n";
             File.WriteAllText(Path.Combine(folder, "formacions.txt"), text);
             Directory.SetCurrentDirectory(Directory.CreateDirectory(Path.Combine(folder, "bin/Debug")).FullName);
 
             Started(Sdl.Keypad1 + 1, Sdl.Keypad1 + 2);
-            AssertDrawnOn(Cells(formacions[2]));
+            Formacio formacio = new Formacio();
+            formacio.inicialitzarFormacions("../../formacions.txt");   // false: Mirlo and Poker are missing
+            AssertDrawnOn(formacio.obtenir_posicions_formacio(TipusFormacio.Fletxa));
         }
 
         // As Moure reads the plan: each aircraft's cell at each step, from the old formation to the new.
