@@ -22,7 +22,7 @@ namespace PatrullaAguila {
 
         [STAThread]
         static void Main(string[] args) {
-            Patrulla patrulla = new Patrulla();
+            new Patrulla();
         }
 
         public Patrulla() {
@@ -88,17 +88,17 @@ namespace PatrullaAguila {
 
         /// <summary>
         /// Scans row by row for the cell aircraft avio occupies at time temps; when not found,
-        /// coord ends as (7, 0) and false is returned.
+        /// coord ends as (maxX, 0) and false is returned.
         /// </summary>
         public bool posicioAvio(TipusDijkstra[,,] ect, int temps, int avio, out TipusCoordenada coord) {
             bool trobat = false;
             int i = 0, j = 0;
 
-            while (!trobat && i < 7) {
+            while (!trobat && i < maxX) {
                 if (ect[i, j, temps].avio == avio) trobat = true;
                 else {
                     j++;
-                    if (j == 7) {
+                    if (j == maxY) {
                         i++;
                         j = 0;
                     }
