@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 
 namespace PatrullaAguila {
     public struct TipusCoordenada {
@@ -49,7 +48,7 @@ namespace PatrullaAguila {
             formacioAnterior = formacions.obtenir_posicions_formacio(anterior);
             formacioActual = formacions.obtenir_posicions_formacio(actual);
 
-            inicialitzarETC();
+            inicialitzarECT();
 
             bool error = false;
             int numAvio = 0;
@@ -64,7 +63,7 @@ namespace PatrullaAguila {
             return numMovimentsMajor;
         }
 
-        public void inicialitzarETC() {
+        public void inicialitzarECT() {
             int i, j, z;
             for (i = 0; i < maxX; i++) {
                 for (j = 0; j < maxY; j++) {
@@ -83,7 +82,7 @@ namespace PatrullaAguila {
         private int calcularSaltsCamiMinim(TipusCoordenada origen, TipusCoordenada desti) {
             int valor;
             int saltsEixX = 0, saltsEixY = 0;
-            int i = origen.x, j = origen.y, k = origen.y;
+            int i = origen.x, j = origen.y;
 
             if (i > desti.x) for (; i > desti.x; i--) saltsEixX = saltsEixX + 1;
             else for (; i < desti.x; i++) saltsEixX = saltsEixX + 1;
@@ -227,10 +226,9 @@ namespace PatrullaAguila {
                 foreach (Posicio successor in successors) {
                     // Cells already settled for this aircraft are not updated again.
                     if (ect[successor.x, successor.y, successor.z].pendent != numAvio) {
-                        Posicio posXY = assignar_posicio(successor.x, successor.y, successor.z);  // L'utilitzarem per canviar el valor
-                        int value = heap.consultarValor(posXY);
+                        int value = heap.consultarValor(successor);
                         if (value > valorHeap + 1) {
-                            heap.canviarValor(posXY, valorHeap + 1);
+                            heap.canviarValor(successor, valorHeap + 1);
                             ect[successor.x, successor.y, successor.z].nodeAnterior = posActual;
                         }
                     }

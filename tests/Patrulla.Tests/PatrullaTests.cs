@@ -99,7 +99,7 @@ namespace PatrullaAguila.Tests
                 }
             }
 
-            planificador.inicialitzarETC();
+            planificador.inicialitzarECT();
             Assert.False(patrulla.posicioAvio(ect, 0, 0, out _));
         }
     }
