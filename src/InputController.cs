@@ -12,7 +12,7 @@ namespace PatrullaAguila
 
         public InputController(EventManager eventManager) {
             this.eventManager = eventManager;
-            this.eventManager.OnQuitEvent += new QuitEventHandler(Subscribe);
+            this.eventManager.OnQuitEvent += new QuitEventHandler(SetQuitFlag);
 
             // Subscriu als events del teclat
             Events.KeyboardDown += this.KeyboardDown;
@@ -20,7 +20,7 @@ namespace PatrullaAguila
         }
 
         // Rep l'esdeveniment d'aturada del sistema
-        private void Subscribe(object eventManager, QuitEventArgs e) {
+        private void SetQuitFlag(object eventManager, QuitEventArgs e) {
             this.quitFlag = true;
         }
 
@@ -51,17 +51,13 @@ namespace PatrullaAguila
         /// pauses while a transition animates.
         /// </summary>
         public void Run() {
-            try {
-                while (!quitFlag) {
-                    // Traiem tots els missatges
-                    while (Events.Poll()) { }
-                    try {
-                        eventManager.Publish(new TickEventArgs());
-                    } catch (SurfaceLostException) {
-                    }
+            while (!quitFlag) {
+                // Traiem tots els missatges
+                while (Events.Poll()) { }
+                try {
+                    eventManager.Publish(new TickEventArgs());
+                } catch (SurfaceLostException) {
                 }
-            } catch {
-                throw;
             }
         }
     }
